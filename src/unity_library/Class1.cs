@@ -1,0 +1,9 @@
+namespace unity_library
+{
+	public class PlaceholderMarker
+	{
+		public PlaceholderMarker()
+		{
+		}
+	}
+}
