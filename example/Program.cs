@@ -62,5 +62,6 @@ static class Program
             }
         }
         Console.WriteLine(scene.Hud());
+        scene.Send("OnApplicationQuit");
     }
 }

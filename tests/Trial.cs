@@ -14,13 +14,14 @@ public sealed class Trial : IDisposable
     public readonly string ready;
     public readonly Scene scene;
     public readonly GameManager gm;
+    public readonly string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
     public bool quit;
 
     //Edits the example's config (its 25 lines, from 0), then runs the hand-shake.
     public Trial(Action<string[]> edit = null)
     {
         config[20] = "False";
-        config[21] = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
+        config[21] = folder;
         if (edit != null)
         {
             edit(config);
@@ -62,7 +63,9 @@ public sealed class Trial : IDisposable
             Say("Quit", () => gm.appQuitF);
             scene.gameManager_obj.SendMessage("FixedUpdate");
         }
+        scene.Send("OnApplicationQuit");
         Application.quitting -= Quit;
         launcher.Close();
+        Directory.Delete(folder, true);
     }
 }

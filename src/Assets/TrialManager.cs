@@ -167,4 +167,10 @@ public class TrialManager : MonoBehaviour
             }
         }
     }
+
+    // OnApplicationQuit is called after the trial's last step, when the application quits
+    void OnApplicationQuit()
+    {
+        simStopF = true;
+    }
 }

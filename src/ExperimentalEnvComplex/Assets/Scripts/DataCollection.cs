@@ -83,7 +83,7 @@ public class DataCollection : MonoBehaviour {
 
         UpdateGUIParameters();
 
-        using (StreamWriter sw = File.CreateText(path + "\\" + fileName + ".csv")) {
+        using (StreamWriter sw = File.CreateText(Path.Combine(path, fileName + ".csv"))) {
             sw.WriteLine("Iteration," + 
                 "T-Red Collected," +
                 "T- Green Collected," +
@@ -316,8 +316,8 @@ public class DataCollection : MonoBehaviour {
     }
 
     private void DataWriter() {
-        using (StreamWriter sw = File.AppendText(path + "\\" + fileName + ".csv")) {
-            while (!trialManagerThis.simStopF) {
+        using (StreamWriter sw = File.AppendText(Path.Combine(path, fileName + ".csv"))) {
+            while (!trialManagerThis.simStopF || dataAvailable) {
                 if (dataAvailable) {
                     sw.WriteLine(dataWrite);
                     dataWrite = "";
