@@ -43,13 +43,13 @@ static class Program
         input.IsBackground = true;
         input.Start();
 
-        //Unity's fixed step: 0.02 s
+        //A frame each fixed step of Unity's: 0.02 s
         Stopwatch clock = Stopwatch.StartNew();
         for (long step = 1; !quit; step++)
         {
             lock (scene)
             {
-                scene.Send("FixedUpdate");
+                scene.Frame();
             }
             if (step % 50 == 0)
             {

@@ -87,6 +87,16 @@ public class Scene
         }
     }
 
+    // One frame of Unity's player: the fixed step, which a time scale of 0 holds back, then Update.
+    public void Frame()
+    {
+        if (Time.timeScale > 0f)
+        {
+            Send("FixedUpdate");
+        }
+        Send("Update");
+    }
+
     // A robot has picked up a target of colour n and carries it into zone n.
     // Returns false when no spawned target of that colour is left.
     public bool Drop(int n)

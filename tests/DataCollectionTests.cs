@@ -39,6 +39,17 @@ public class DataCollectionTests
     }
 
     [Fact]
+    public void HudShowsNoCmdArgsForTheExecutableAlone()
+    {
+        using (Trial trial = new Trial())
+        {
+            trial.gm.commandArgs = new[] { "ExperimentalEnvComplex.exe" };
+            trial.scene.Send("Start");
+            Assert.Equal("No cmd args", trial.scene.Text("cmdArgsTxt"));
+        }
+    }
+
+    [Fact]
     public void HudShowsEachStep()
     {
         using (Trial trial = new Trial())
@@ -91,7 +102,7 @@ public class DataCollectionTests
         using (Trial trial = new Trial(config =>
         {
             config[20] = recData;
-            config[17] = "30";
+            config[17] = "20000";
         }))
         {
             string csv = Path.Combine(trial.folder, "trial1.csv");
@@ -109,7 +120,7 @@ public class DataCollectionTests
             Assert.True(writer == null || writer.Join(5000));
 
             string[] rows = File.ReadAllLines(csv).Skip(1).Where(line => line != "").ToArray();
-            Assert.Equal(recData == "True" ? new[] { "10", "20", "30" } : new string[0], rows.Select(row => row.Split(',')[0]));
+            Assert.Equal(recData == "True" ? Enumerable.Range(1, 2000).Select(n => (n * 10).ToString()).ToArray() : new string[0], rows.Select(row => row.Split(',')[0]));
             Assert.All(rows, row => Assert.Equal(new[] { "1", "0", "2", "0" }, row.Split(',').Skip(1).Take(4)));
             Assert.All(rows, row => Assert.Equal("10", row.Split(',')[19]));
             Assert.All(rows, row => Assert.Equal(35, row.TrimEnd(',').Split(',').Length));

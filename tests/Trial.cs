@@ -45,7 +45,7 @@ public sealed class Trial : IDisposable
     {
         for (int i = 0; i < count; i++)
         {
-            scene.Send("FixedUpdate");
+            scene.Frame();
         }
     }
 
@@ -61,7 +61,7 @@ public sealed class Trial : IDisposable
         if (!quit)
         {
             Say("Quit", () => gm.appQuitF);
-            scene.gameManager_obj.SendMessage("FixedUpdate");
+            scene.gameManager_obj.SendMessage("Update");
         }
         scene.Send("OnApplicationQuit");
         Application.quitting -= Quit;

@@ -52,8 +52,9 @@ public class DataCollection : MonoBehaviour {
     public GameObject queryStateTxt;
     public GameObject teachStateTxt;
     public GameObject cmdArgsTxt;
-    public bool dataAvailable;
+    public volatile bool dataAvailable;
     private Thread dataWriteThread;
+    private object dataWriteLock = new object();
 
 
     void Start() {
@@ -72,9 +73,9 @@ public class DataCollection : MonoBehaviour {
         foreach (string str in allArgs) {
             cmdArgsStr = cmdArgsStr + str + "\n ";
         }
-        if (allArgs.Length > 0) {
+        if (allArgs.Length > 1) {
             cmdArgsTxt.GetComponent<TextMeshProUGUI>().text = allArgs[1];
-        } else if(allArgs.Length == 0) {
+        } else if(allArgs.Length <= 1) {
             cmdArgsTxt.GetComponent<TextMeshProUGUI>().text = "No cmd args";
         } else {
             cmdArgsTxt.GetComponent<TextMeshProUGUI>().text = "Null cmd args";
@@ -204,44 +205,46 @@ public class DataCollection : MonoBehaviour {
     }
 
     private void FileDataPrepare() {
-        dataWrite = dataWrite + iterationNumber.ToString() + "," +
-            cP1Data + "," +
-            cP2Data + "," +
-            cP3Data + "," +
-            cP4Data + "," +
-            learnRequestsCntCur.ToString() + "," +
-            teachingResponseCntCur.ToString() + "," +
-            randomStateCntCur.ToString() + "," +
-            targetCarryStateCntCur.ToString() + "," +
-            learnRequestsCntCum.ToString() + "," +
-            teachingResponseCntCum.ToString() + "," +
-            directLearnCum.ToString() + "," +
-            bufferLearnCum.ToString() + "," +
-            passiveLearnCum.ToString() + "," +
-            targetsCarriedCum.ToString() + "," +
-            knownCondRedCnt.ToString() + "," +
-            knownCondGreenCnt.ToString() + "," +
-            knownCondYellowCnt.ToString() + "," +
-            knownCondBlueCnt.ToString() + "," +
-            knownCond0TypeCnt.ToString() + "," +
-            knownCond1TypeCnt.ToString() + "," +
-            knownCond2TypeCnt.ToString() + "," +
-            knownCond3TypeCnt.ToString() + "," +
-            knownCond4TypeCnt.ToString() + "," +
-            knownCondRGCnt.ToString() + "," +
-            knownCondRYCnt.ToString() + "," +
-            knownCondRBCnt.ToString() + "," +
-            knownCondGYCnt.ToString() + "," +
-            knownCondGBCnt.ToString() + "," +
-            knownCondYBCnt.ToString() + "," +
-            knownCondRGYCnt.ToString() + "," +
-            knownCondRGBCnt.ToString() + "," +
-            knownCondRYBnt.ToString() + "," +
-            knownCondGYBCnt.ToString() + "," +
-            knownCondRGYBCnt.ToString() + "," +
-            Environment.NewLine;
+        lock (dataWriteLock) {
+            dataWrite = dataWrite + iterationNumber.ToString() + "," +
+                cP1Data + "," +
+                cP2Data + "," +
+                cP3Data + "," +
+                cP4Data + "," +
+                learnRequestsCntCur.ToString() + "," +
+                teachingResponseCntCur.ToString() + "," +
+                randomStateCntCur.ToString() + "," +
+                targetCarryStateCntCur.ToString() + "," +
+                learnRequestsCntCum.ToString() + "," +
+                teachingResponseCntCum.ToString() + "," +
+                directLearnCum.ToString() + "," +
+                bufferLearnCum.ToString() + "," +
+                passiveLearnCum.ToString() + "," +
+                targetsCarriedCum.ToString() + "," +
+                knownCondRedCnt.ToString() + "," +
+                knownCondGreenCnt.ToString() + "," +
+                knownCondYellowCnt.ToString() + "," +
+                knownCondBlueCnt.ToString() + "," +
+                knownCond0TypeCnt.ToString() + "," +
+                knownCond1TypeCnt.ToString() + "," +
+                knownCond2TypeCnt.ToString() + "," +
+                knownCond3TypeCnt.ToString() + "," +
+                knownCond4TypeCnt.ToString() + "," +
+                knownCondRGCnt.ToString() + "," +
+                knownCondRYCnt.ToString() + "," +
+                knownCondRBCnt.ToString() + "," +
+                knownCondGYCnt.ToString() + "," +
+                knownCondGBCnt.ToString() + "," +
+                knownCondYBCnt.ToString() + "," +
+                knownCondRGYCnt.ToString() + "," +
+                knownCondRGBCnt.ToString() + "," +
+                knownCondRYBnt.ToString() + "," +
+                knownCondGYBCnt.ToString() + "," +
+                knownCondRGYBCnt.ToString() + "," +
+                Environment.NewLine;
 
-        dataAvailable = true;
+            dataAvailable = true;
+        }
 
     }
 
@@ -319,9 +322,11 @@ public class DataCollection : MonoBehaviour {
         using (StreamWriter sw = File.AppendText(Path.Combine(path, fileName + ".csv"))) {
             while (!trialManagerThis.simStopF || dataAvailable) {
                 if (dataAvailable) {
-                    sw.WriteLine(dataWrite);
-                    dataWrite = "";
-                    dataAvailable = false;
+                    lock (dataWriteLock) {
+                        sw.WriteLine(dataWrite);
+                        dataWrite = "";
+                        dataAvailable = false;
+                    }
                 }
 
             }

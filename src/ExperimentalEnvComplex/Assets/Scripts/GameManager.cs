@@ -154,7 +154,7 @@ public class GameManager : MonoBehaviour
         
     }
 
-    void FixedUpdate () {
+    void Update () {
 
         if (timesStateSetF) {
             
