@@ -161,7 +161,7 @@ public class DataCollectionTests
             Assert.Equal(new[] { 4, 2, 3, 3 }, new[] { data.knownCondRedCnt, data.knownCondGreenCnt, data.knownCondYellowCnt, data.knownCondBlueCnt });
             Assert.Equal(new[] { 5, 1, 2, 1, 1 }, new[] { data.knownCond0TypeCnt, data.knownCond1TypeCnt, data.knownCond2TypeCnt, data.knownCond3TypeCnt, data.knownCond4TypeCnt });
             Assert.Equal(new[] { 1, 3, 2, 1, 2, 2, 1, 1, 2, 1, 1 }, new[] { data.knownCondRGCnt, data.knownCondRYCnt, data.knownCondRBCnt, data.knownCondGYCnt,
-                data.knownCondGBCnt, data.knownCondYBCnt, data.knownCondRGYCnt, data.knownCondRGBCnt, data.knownCondRYBnt, data.knownCondGYBCnt, data.knownCondRGYBCnt });
+                data.knownCondGBCnt, data.knownCondYBCnt, data.knownCondRGYCnt, data.knownCondRGBCnt, data.knownCondRYBCnt, data.knownCondGYBCnt, data.knownCondRGYBCnt });
         }
     }
 }

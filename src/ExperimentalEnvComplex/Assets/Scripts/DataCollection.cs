@@ -18,7 +18,7 @@ public class DataCollection : MonoBehaviour {
     public int knownCondRedCnt, knownCondGreenCnt, knownCondYellowCnt, knownCondBlueCnt;
     public int knownCond0TypeCnt, knownCond1TypeCnt, knownCond2TypeCnt, knownCond3TypeCnt, knownCond4TypeCnt;
     public int knownConditionsCumCnt, knownConditionsAvgCnt, iterationNumber;
-    public int knownCondRGCnt, knownCondRYCnt, knownCondRBCnt, knownCondGYCnt, knownCondGBCnt, knownCondYBCnt, knownCondRGYCnt, knownCondRGBCnt, knownCondRYBnt, knownCondGYBCnt, knownCondRGYBCnt;
+    public int knownCondRGCnt, knownCondRYCnt, knownCondRBCnt, knownCondGYCnt, knownCondGBCnt, knownCondYBCnt, knownCondRGYCnt, knownCondRGBCnt, knownCondRYBCnt, knownCondGYBCnt, knownCondRGYBCnt;
     public string path, fileName;
     public string cmdArgsStr = "";
     public string dataWrite;
@@ -238,7 +238,7 @@ public class DataCollection : MonoBehaviour {
                 knownCondYBCnt.ToString() + "," +
                 knownCondRGYCnt.ToString() + "," +
                 knownCondRGBCnt.ToString() + "," +
-                knownCondRYBnt.ToString() + "," +
+                knownCondRYBCnt.ToString() + "," +
                 knownCondGYBCnt.ToString() + "," +
                 knownCondRGYBCnt.ToString() + "," +
                 Environment.NewLine;
@@ -270,7 +270,7 @@ public class DataCollection : MonoBehaviour {
     private void RobotStateCount() {
         learnRequestsCntCur = teachingResponseCntCur = randomStateCntCur = targetCarryStateCntCur = learnRequestsCntCum = teachingResponseCntCum = directLearnCum = bufferLearnCum =
             passiveLearnCum = targetsCarriedCum = knownCondRedCnt = knownCondGreenCnt = knownCondYellowCnt = knownCondBlueCnt = knownCond0TypeCnt = knownCond1TypeCnt = knownCond2TypeCnt =
-            knownCond3TypeCnt = knownCond4TypeCnt = knownConditionsCumCnt = knownConditionsAvgCnt = knownCondRYCnt = knownCondRBCnt = knownCondRGCnt = knownCondGYCnt = knownCondGBCnt = knownCondYBCnt = knownCondRGYCnt = knownCondRGBCnt = knownCondRYBnt = knownCondGYBCnt = knownCondRGYBCnt = 0;
+            knownCond3TypeCnt = knownCond4TypeCnt = knownConditionsCumCnt = knownConditionsAvgCnt = knownCondRYCnt = knownCondRBCnt = knownCondRGCnt = knownCondGYCnt = knownCondGBCnt = knownCondYBCnt = knownCondRGYCnt = knownCondRGBCnt = knownCondRYBCnt = knownCondGYBCnt = knownCondRGYBCnt = 0;
 
         foreach (GameObject robot in robotList) {
             StateManager tempStateManagerThis = robot.GetComponent<StateActionAccess>().stateManager_this;
@@ -309,7 +309,7 @@ public class DataCollection : MonoBehaviour {
                 tempStateManagerThis.KnownConditions.Contains("tsrObject.tag==\"Treasure-2\"") && tempStateManagerThis.KnownConditions.Contains("tsrObject.tag==\"Treasure-3\"")) ? 1 : 0;
             knownCondRGBCnt += (tempStateManagerThis.KnownConditions.Contains("tsrObject.tag==\"Treasure-1\"") &&
                 tempStateManagerThis.KnownConditions.Contains("tsrObject.tag==\"Treasure-2\"") && tempStateManagerThis.KnownConditions.Contains("tsrObject.tag==\"Treasure-4\"")) ? 1 : 0;
-            knownCondRYBnt += (tempStateManagerThis.KnownConditions.Contains("tsrObject.tag==\"Treasure-1\"") &&
+            knownCondRYBCnt += (tempStateManagerThis.KnownConditions.Contains("tsrObject.tag==\"Treasure-1\"") &&
                 tempStateManagerThis.KnownConditions.Contains("tsrObject.tag==\"Treasure-3\"") && tempStateManagerThis.KnownConditions.Contains("tsrObject.tag==\"Treasure-4\"")) ? 1 : 0;
             knownCondGYBCnt += (tempStateManagerThis.KnownConditions.Contains("tsrObject.tag==\"Treasure-2\"") &&
                 tempStateManagerThis.KnownConditions.Contains("tsrObject.tag==\"Treasure-3\"") && tempStateManagerThis.KnownConditions.Contains("tsrObject.tag==\"Treasure-4\"")) ? 1 : 0;
